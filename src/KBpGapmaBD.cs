@@ -76,7 +76,11 @@ namespace KBpGapmaBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            // Each call replaces the channel without closing the previous one.
+            // The previous channel is aborted, not closed: on a reconnect it is already broken.
+            if (com != null)
+            {
+                ((IClientChannel)com).Abort();
+            }
             var factory = new ServiceWrapper<IKBpGapmaWCF>(valueA, valueB);
             com = factory.Channel;
         }

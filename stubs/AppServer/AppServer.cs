@@ -11,7 +11,7 @@ using KBpGapmaBD.ServiceReference;
 namespace AppServer
 {
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession, IncludeExceptionDetailInFaults = true)]
-    public class ServidorKBpGapma : IKBpGapmaWCF
+    public class ServidorKBpGapma : IKBpGapmaWCF, IDisposable
     {
         /// <summary>
         /// One line per call received, operation and arguments, for the tests to read.
@@ -38,6 +38,12 @@ namespace AppServer
             var host = Abrir(int.Parse(args[0]));
             Console.WriteLine("AppServer escuchando en net.tcp://localhost:" + args[0] + "/IKBpGapmaWCF");
             Thread.Sleep(Timeout.Infinite);
+        }
+
+        // Runs when the client's session ends (its channel closed or aborted).
+        public void Dispose()
+        {
+            Registrar("FinDeSesion", usuario);
         }
 
         private static void Registrar(string operacion, params object[] argumentos)

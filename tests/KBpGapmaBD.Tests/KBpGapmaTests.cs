@@ -4,6 +4,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
+using System.Threading;
 using AppServer;
 using Xunit;
 
@@ -152,6 +153,18 @@ namespace KBpGapmaBD.Tests
             host = ServidorKBpGapma.Abrir(puerto);
             Assert.Equal(0, kbp.EjecutarSQL(new object[] { "SELECT 2" }, out datos, out error));
             Assert.Equal(3, ServidorKBpGapma.Llamadas.Count(l => l == "ProgramLogin({ \"ana\", \"clave\" })"));
+        }
+
+        [Fact]
+        public void Set_Appserver_OtraVez_CierraElCanalAnterior()
+        {
+            kbp.ProgramLogin(new object[] { "eva", "clave" }, out datos, out error);
+            kbp.Set_Appserver("localhost", puerto.ToString());
+            for (int i = 0; i < 50 && !ServidorKBpGapma.Llamadas.Contains("FinDeSesion(\"eva\")"); i++)
+            {
+                Thread.Sleep(100);
+            }
+            Assert.Contains("FinDeSesion(\"eva\")", ServidorKBpGapma.Llamadas);
         }
 
         [Fact]

@@ -17,7 +17,7 @@ namespace KBpGapmaBD
     
     public interface IKBpGapma
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string pStServidor, string pStPuerto);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();
@@ -50,8 +50,8 @@ namespace KBpGapmaBD
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_servidor;
+        private string g_puerto;
 
         public KBpGapma()
         {
@@ -63,7 +63,7 @@ namespace KBpGapmaBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_servidor, g_puerto);
             // If the connection fails again here, ProgramLogin returns 0 instead of throwing, so
             // this check passes and the caller's retry meets the failure.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
@@ -72,16 +72,16 @@ namespace KBpGapmaBD
             }
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string pStServidor, string pStPuerto)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_servidor = pStServidor;
+            g_puerto = pStPuerto;
             // The previous channel is aborted, not closed: on a reconnect it is already broken.
             if (com != null)
             {
                 ((IClientChannel)com).Abort();
             }
-            var factory = new ServiceWrapper<IKBpGapmaWCF>(valueA, valueB);
+            var factory = new ServiceWrapper<IKBpGapmaWCF>(pStServidor, pStPuerto);
             com = factory.Channel;
         }
         private void OnChannelFaulted(object sender, EventArgs e)

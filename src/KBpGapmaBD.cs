@@ -81,8 +81,7 @@ namespace KBpGapmaBD
             {
                 ((IClientChannel)com).Abort();
             }
-            var factory = new ServiceWrapper<IKBpGapmaWCF>(pStServidor, pStPuerto);
-            com = factory.Channel;
+            com = new ServiceWrapper<IKBpGapmaWCF>(pStServidor, pStPuerto).Channel;
         }
         private void OnChannelFaulted(object sender, EventArgs e)
         {

@@ -90,7 +90,7 @@ namespace KBpGapmaBD
             object[] dParams;
             // A scalar argument is wrapped, for example 5 becomes { 5 }. An array is passed as it
             // is.
-            if (Params is object[] && !(Params is DBNull))
+            if (Params is object[])
             {
                 dParams = (object[])Params;
             }
@@ -293,9 +293,8 @@ namespace KBpGapmaBD
                 // The login data is stored before the call so that a later reconnect can replay
                 // it.
                 g_data_in = p_data_in;
-                object[] pDataIN = (object[])p_data_in;
                 object[] pData_out;
-                Int32 rs = com.ProgramLogin(pDataIN, out pData_out, out p_txtError);
+                Int32 rs = com.ProgramLogin((object[])p_data_in, out pData_out, out p_txtError);
                 p_data_out = pData_out;
                 return rs;
 
@@ -416,10 +415,9 @@ namespace KBpGapmaBD
         {
             try
             {
-                object[] _pArrPrograma = (object[])pArrPrograma;
                 object[] _objeto;
                 com.BuscarPathProgramaArreglo(
-                    _pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out _objeto);
+                    (object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out _objeto);
                 pDataOUT = _objeto;
             }
             catch (FaultException e)
@@ -446,9 +444,7 @@ namespace KBpGapmaBD
             {
                 // The cast sits inside the try block, so input that is not an array is reported as
                 // a COM error through the generic handler.
-                object[] _pDataIN = (object[])pDataIN;
-                Int32 resultado = com.GenerarRMT(_pDataIN);
-                return resultado;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (FaultException e)
             {
@@ -472,8 +468,7 @@ namespace KBpGapmaBD
         {
             try
             {
-                object[] _pDataIN = (object[])pDataIN;
-                com.AsignaEmpresa(_pDataIN);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (FaultException e)
             {
@@ -497,9 +492,8 @@ namespace KBpGapmaBD
         {
             try
             {
-                object[] _pDataIN = (object[])pDataIN;
                 object[] _objeto;
-                var resultado =  com.EjecutarSQL(_pDataIN, out _objeto, out pStError);
+                var resultado =  com.EjecutarSQL((object[])pDataIN, out _objeto, out pStError);
                 pDataOUT = _objeto;
                 return resultado;
             }
@@ -513,22 +507,18 @@ namespace KBpGapmaBD
                 // timeout as well as on a dropped connection. The other non-provider calls report
                 // the inactivity message instead.
                 InicializaServer();
-                object[] _pDataIN = (object[])pDataIN;
                 object[] _objeto;
-                var resultado = com.EjecutarSQL(_pDataIN, out _objeto, out pStError);
+                var resultado = com.EjecutarSQL((object[])pDataIN, out _objeto, out pStError);
                 pDataOUT = _objeto;
                 return resultado;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
-                {
-                    object[] _pDataIN = (object[])pDataIN;
-                    object[] _objeto;
-                    var resultado = com.EjecutarSQL(_pDataIN, out _objeto, out pStError);
-                    pDataOUT = _objeto;
-                    return resultado;
-                }
+                object[] _objeto;
+                var resultado = com.EjecutarSQL((object[])pDataIN, out _objeto, out pStError);
+                pDataOUT = _objeto;
+                return resultado;
             }
             catch (Exception e)
             {
